@@ -113,6 +113,7 @@ namespace iTextSharp.license {
 			licenseeProducerLine = "";
 			licenseeExpire = null;
 			licenseeSignature = null;
+			licenseeInfoValid = true;
 
 			XmlElement root = XML.DocumentElement;
 			XmlNodeList nodes;
